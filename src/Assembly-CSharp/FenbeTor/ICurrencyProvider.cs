@@ -1,0 +1,7 @@
+namespace FenbeTor
+{
+    public interface ICurrencyProvider
+    {
+        void OnCoinAmountChanged();
+    }
+}

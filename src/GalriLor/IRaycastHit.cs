@@ -1,0 +1,9 @@
+namespace GalriLor
+{
+    public interface IRaycastHit
+    {
+        void OnHit();
+
+        void OnNoHit();
+    }
+}
