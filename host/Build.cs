@@ -15,6 +15,7 @@ namespace Host
                 go.transform.SetParent(parent);
             }
             go.transform.localPosition = position;
+            go.transform.localScale = Vector3.one;
             return go;
         }
 

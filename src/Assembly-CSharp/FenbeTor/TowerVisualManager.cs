@@ -49,15 +49,15 @@ namespace FenbeTor
             switch (targetType)
             {
                 case TowerType.Arrow:
-                    tier = tier >= ArrowTowerVisuals.Count ? ArrowTowerVisuals.Count - 1 : tier;
+                    tier = tier >= ArrowTowerVisuals.Count ? ArrowTowerVisuals.Count : tier;
                     returnValue = ArrowTowerVisuals[tier];
                     break;
                 case TowerType.Ice:
-                    tier = tier >= IceTowerVisuals.Count ? IceTowerVisuals.Count - 1 : tier;
+                    tier = tier >= IceTowerVisuals.Count ? IceTowerVisuals.Count : tier;
                     returnValue = IceTowerVisuals[tier];
                     break;
                 case TowerType.Cannon:
-                    tier = tier >= SplashTowerVisuals.Count ? SplashTowerVisuals.Count - 1 : tier;
+                    tier = tier >= SplashTowerVisuals.Count ? SplashTowerVisuals.Count : tier;
                     returnValue = SplashTowerVisuals[tier];
                     break;
                 default:

@@ -22,7 +22,9 @@ namespace FenbeTor
             mCurrentTutorialIndex++;
             if (mCurrentTutorialIndex < Tutorials.Length)
             {
+                Tutorials[mCurrentTutorialIndex - 1].SetActive(false);
                 mCurrentTutorial = Tutorials[mCurrentTutorialIndex];     
+                mCurrentTutorial.SetActive(true);
             }
             else
             {
@@ -33,7 +35,7 @@ namespace FenbeTor
 
         void EndTutorial()
         {
-            
+            Tutorials[Tutorials.Length - 1].SetActive(false);
         }
     }
 }
