@@ -18,7 +18,7 @@ namespace Host
 
         public static readonly Vector2[] LeftPath = { new Vector2(-1f, 5.5f), new Vector2(-1f, 2.5f), new Vector2(-0.5f, 0f), new Vector2(-1f, -2.5f), new Vector2(-1f, -5.5f) };
         public static readonly Vector2[] RightPath = { new Vector2(1f, 5.5f), new Vector2(1f, 2.5f), new Vector2(0.5f, 0f), new Vector2(1f, -2.5f), new Vector2(1f, -5.5f) };
-        public static readonly Vector2[] TowerPoints = { new Vector2(0f, 0f), new Vector2(0f, 2.5f), new Vector2(0f, -2.5f), new Vector2(-2f, 1.5f), new Vector2(2f, 1.5f), new Vector2(-2f, -1.5f), new Vector2(2f, -1.5f) };
+        public static readonly Vector2[] TowerPoints = { new Vector2(0f, 0f), new Vector2(0f, 2.5f), new Vector2(0f, -2.5f), new Vector2(-1.8f, 1.5f), new Vector2(1.8f, 1.5f), new Vector2(-1.8f, -1.5f), new Vector2(1.8f, -1.5f) };
 
         public static void Load()
         {
