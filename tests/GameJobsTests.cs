@@ -241,17 +241,6 @@ namespace Tests
             Assert.Null(Named("OfflineGoldPopup"));
         }
 
-        protected void ComeBackAfter(TimeSpan away, string lastMinuteGold)
-        {
-            Run("pause");
-            PlayerPrefs.SetString("DateSaveStr", DateTime.UtcNow.Subtract(away).ToBinary().ToString());
-            if (lastMinuteGold != null)
-            {
-                PlayerPrefs.SetString("LastMinGold", lastMinuteGold);
-            }
-            Run("resume");
-        }
-
         [Fact]
         public void TheGameContinuesAfterQuittingAndStartingAgain()
         {

@@ -50,6 +50,18 @@ namespace Tests
             }
         }
 
+        // Pauses, sets the clock of the last save back, then resumes.
+        protected void ComeBackAfter(TimeSpan away, string lastMinuteGold)
+        {
+            Run("pause");
+            PlayerPrefs.SetString("DateSaveStr", DateTime.UtcNow.Subtract(away).ToBinary().ToString());
+            if (lastMinuteGold != null)
+            {
+                PlayerPrefs.SetString("LastMinGold", lastMinuteGold);
+            }
+            Run("resume");
+        }
+
         protected static void Seed(int gold, int wave = 1, int prestige = 0, params TowerSaveData[] towers)
         {
             SaveData save = new SaveData { Gold = gold, Wave = wave, Prestige = prestige, ArrowTowerTier = 1, SplashTowerTier = 1, FreezeTowerTier = 1 };
