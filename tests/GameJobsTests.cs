@@ -193,6 +193,8 @@ namespace Tests
             Seed(60, prestige: 1, towers: Tower(0, TowerType.Arrow));
             Start();
             Run("click UpgradeByPrestige");
+            Animator window = All<UpgradeUI>().Single().PrestigeAnimator;
+            Assert.True(window.GetBool("open"));
             Assert.Equal(new[] { "Arrow Tower", "Ice Tower", "Cannon Tower" }, All<UpgradeItem>().Select(u => u.Title));
 
             Run("click BuyButton 1");
@@ -204,6 +206,7 @@ namespace Tests
 
             Run("click UpgradeClose", "wait 0.5");
             Assert.Empty(All<UpgradeItem>());
+            Assert.False(window.GetBool("open"));
             Run("quit");
             Assert.Contains("\"ArrowTowerTier\":2", PlayerPrefs.GetString("Save_v3", ""));
         }

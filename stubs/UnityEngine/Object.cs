@@ -42,11 +42,6 @@ namespace UnityEngine
             return base.GetHashCode();
         }
 
-        public override string ToString()
-        {
-            return name;
-        }
-
         public static void Destroy(Object obj, float t = 0f)
         {
             PlayerLoop.ScheduleDestroy(obj, t);

@@ -9,7 +9,6 @@ namespace UnityEngine
 
     public class Camera : Component
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
         public int pixelWidth = 1080;
         public int pixelHeight = 1920;
