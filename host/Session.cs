@@ -16,11 +16,13 @@ namespace Host
 
         public bool Quit { get; private set; }
 
+        // Loads the scene and plays its first frame, as the player sees it before any input.
         public Session(int buildIndex)
         {
             PlayerLoop.AddScene(GameScene, Host.GameScene.Load);
             PlayerLoop.AddScene(MapEditorScene, Host.MapEditorScene.Load);
             PlayerLoop.Load(buildIndex);
+            PlayerLoop.Frame();
         }
 
         // Runs one command line; returns what it prints.
