@@ -19,11 +19,6 @@ namespace Host
             return go;
         }
 
-        public static GameObject Prefab(string name, params Type[] components)
-        {
-            return GameObject.Prefab(name, components);
-        }
-
         public static SpriteRenderer Sprite(string name, Transform parent, Vector2 position, float scale = 1f)
         {
             SpriteRenderer renderer = Make(name, parent, position, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();

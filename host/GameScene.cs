@@ -137,7 +137,7 @@ namespace Host
             List<TowerVisual> list = new List<TowerVisual>();
             for (int tier = 1; tier <= 3; tier++)
             {
-                GameObject go = Prefab(name + tier, typeof(SpriteRenderer), typeof(Animator));
+                GameObject go = GameObject.Prefab(name + tier, typeof(SpriteRenderer), typeof(Animator));
                 go.GetComponent<SpriteRenderer>().sprite = new Sprite { name = name + tier };
                 list.Add(Component<TowerVisual>(go, v =>
                 {
@@ -150,9 +150,9 @@ namespace Host
 
         static Projectile Projectile<T>(string name) where T : Projectile
         {
-            GameObject go = Prefab(name, typeof(SpriteRenderer));
+            GameObject go = GameObject.Prefab(name, typeof(SpriteRenderer));
             go.transform.localScale = new Vector3(0.3f, 0.3f, 1f);
-            GameObject hit = Prefab(name + "Hit", typeof(SpriteRenderer));
+            GameObject hit = GameObject.Prefab(name + "Hit", typeof(SpriteRenderer));
             Component<SelfDestroy>(hit, s => s.LifeTime = 0.3f);
             return Component<T>(go, p =>
             {
@@ -166,7 +166,7 @@ namespace Host
 
         static TowerEntity Entity(string name, Transform parent, TowerType type, string metaKey, AttackType attackType, Projectile projectile)
         {
-            GameObject prefab = Prefab(name + "Unit");
+            GameObject prefab = GameObject.Prefab(name + "Unit");
             Collider(prefab, TowerLayer, 0.5f);
             Transform visualParent = Make("TowerVisualParent", prefab.transform, Vector2.zero).transform;
             TowerUnit unit = Component<TowerUnit>(prefab, u =>
@@ -186,7 +186,7 @@ namespace Host
 
         static void BuildEnemies()
         {
-            GameObject barVisual = Prefab("HealthBarVisual");
+            GameObject barVisual = GameObject.Prefab("HealthBarVisual");
             Transform fill = Sprite("HealthBarFill", barVisual.transform, Vector2.zero).transform;
             fill.localScale = new Vector3(1f, 0.1f, 1f);
             HealthBarVisual visual = Component<HealthBarVisual>(barVisual, v => v.HealtBarSprite = fill);
@@ -194,7 +194,7 @@ namespace Host
             Enemy[] enemies = new Enemy[5];
             for (int i = 0; i < 5; i++)
             {
-                GameObject go = Prefab("Enemy" + (i + 1), typeof(SpriteRenderer), typeof(Animator));
+                GameObject go = GameObject.Prefab("Enemy" + (i + 1), typeof(SpriteRenderer), typeof(Animator));
                 go.GetComponent<SpriteRenderer>().sprite = new Sprite { name = go.name };
                 go.transform.localScale = new Vector3(0.6f, 0.6f, 1f);
                 Collider(go, EnemyLayer, 0.5f);
@@ -224,7 +224,7 @@ namespace Host
 
         static UnitPopUp UnitPopUp(string name, Color positive)
         {
-            GameObject go = Prefab(name, typeof(TextMesh));
+            GameObject go = GameObject.Prefab(name, typeof(TextMesh));
             Text text = Text(name + "Text", go.transform);
             return Component<UnitPopUp>(go, p =>
             {
@@ -279,7 +279,7 @@ namespace Host
 
         static void BuildGold(RectTransform goldIcon)
         {
-            GameObject coin = Prefab("Coin", typeof(SpriteRenderer));
+            GameObject coin = GameObject.Prefab("Coin", typeof(SpriteRenderer));
             coin.transform.localScale = new Vector3(0.3f, 0.3f, 1f);
             Collider(coin, CoinLayer, 1f);
             Component<CollectableGold>(coin, g =>
@@ -339,7 +339,7 @@ namespace Host
             }
             Scrollbar progress = Make("ProgressBar", go.transform, Vector2.zero, typeof(RectTransform), typeof(Scrollbar)).GetComponent<Scrollbar>();
 
-            GameObject steal = Prefab("StealText", typeof(RectTransform), typeof(Text));
+            GameObject steal = GameObject.Prefab("StealText", typeof(RectTransform), typeof(Text));
             StealTextObject stealText = Component<StealTextObject>(steal, s => s.StealText = steal.GetComponent<Text>());
 
             GameObject offline = Panel("OfflineGoldPopup", go.transform, false);
@@ -394,7 +394,7 @@ namespace Host
 
         static UpgradeUI BuildUpgradeUI(Transform canvas)
         {
-            GameObject card = Prefab("UpgradeItem", typeof(RectTransform), typeof(Image));
+            GameObject card = GameObject.Prefab("UpgradeItem", typeof(RectTransform), typeof(Image));
             Component<UpgradeItem>(card, c =>
             {
                 c.ArrowTowerSprite = new Sprite { name = "ArrowTowerCard" };

@@ -40,7 +40,7 @@ namespace Host
             });
 
             GameObject canvas = Make("Canvas", null, new Vector2(960f, 540f), typeof(RectTransform));
-            GameObject item = Prefab("TileItem", typeof(RectTransform), typeof(Image), typeof(Button));
+            GameObject item = GameObject.Prefab("TileItem", typeof(RectTransform), typeof(Image), typeof(Button));
             TileItemUI itemUI = Component<TileItemUI>(item, i =>
             {
                 i.Bg = item.GetComponent<Image>();
@@ -58,7 +58,7 @@ namespace Host
 
         static Tile Tile(string name, float scale)
         {
-            GameObject go = Prefab(name, typeof(SpriteRenderer));
+            GameObject go = GameObject.Prefab(name, typeof(SpriteRenderer));
             SpriteRenderer renderer = go.GetComponent<SpriteRenderer>();
             renderer.sprite = new Sprite { name = name };
             go.transform.localScale = new Vector3(scale, scale, 1f);
