@@ -175,6 +175,7 @@ namespace Host
                 u.MetaKey = metaKey;
                 u.CurrentAttackType = attackType;
                 u.LayerMask_ = 1 << EnemyLayer;
+                u.Range = 1.25f;
                 u.ProjectilePrefab = projectile;
             });
             return Component<TowerEntity>(Make(name, parent, Vector2.zero), e =>

@@ -242,6 +242,12 @@ namespace Tests
             Run("click OfflineDoubleUp");
             Assert.Equal(1140, CoreGameController.Instance.CurrentCoin, 2);
             Assert.Null(Named("OfflineGoldPopup"));
+
+            ComeBackAfter(TimeSpan.FromHours(2), "30");
+            adController.current.Watched = false;
+            Run("click OfflineDoubleUp");
+            adController.current.Watched = true;
+            Assert.Equal(1500, CoreGameController.Instance.CurrentCoin, 2);
         }
 
         [Fact]
@@ -249,7 +255,9 @@ namespace Tests
         {
             Seed(200, wave: 3, prestige: 2);
             Start();
-            Run("tap 0 0", "click ArrowChoice", "click GoldBoost", "click GoldBoostPopupConfirm", "wait 2", "quit");
+            Run("tap 0 0", "click ArrowChoice", "click GoldBoost", "click GoldBoostPopupConfirm", "wait 2");
+            CoreGameController.Instance.CurrentHardCoin = 4;
+            Run("quit");
 
             Start();
             Assert.Equal(150, CoreGameController.Instance.CurrentCoin, 2);
@@ -258,6 +266,7 @@ namespace Tests
             Assert.Null(Named("TowerPoint0"));
             Assert.Equal(2, CoreGameController.Instance.DoubleGoldBoost);
             Assert.StartsWith("04:5", TextOf("GoldBoostText"));
+            Assert.Equal(4, CoreGameController.Instance.CurrentHardCoin);
         }
 
         [Fact]

@@ -161,9 +161,13 @@ namespace Tests
         {
             CoreGameController.Instance.CollectPrestigeCoin(5);
             mManager.SetWave(9);
+            mManager.SetGold(100);
+            mManager.SetGold(100);
+            mManager.SetGold(30);
             mManager.MakePrestige();
             SaveData save = mManager.TryLoad();
             Assert.Equal((5.0, 1, 60.0), (save.Prestige, save.Wave, save.Gold));
+            Assert.Equal((9, 40.0, 5.0), (save.StatData.MaxWave, save.StatData.TotalGold, save.StatData.TotalPrestige));
         }
     }
 

@@ -31,6 +31,7 @@ namespace FenbeTor
     {
         public double Gold;
         public double Prestige;
+        public double Hard;
         public int Wave;        //Current wave.
         public int ArrowTowerTier;  //Current tier (level) of the arrow tower.
         public int SplashTowerTier;
@@ -104,8 +105,8 @@ namespace FenbeTor
 
         public void SetGold(double goldAmount)
         {
+            mSaveData.StatData.TotalGold += System.Math.Max(0d, goldAmount - mSaveData.Gold);
             mSaveData.Gold = goldAmount;
-            mSaveData.StatData.TotalGold += goldAmount;
 
             if (goldAmount > mSaveData.StatData.MaxGold)
             {
@@ -124,8 +125,8 @@ namespace FenbeTor
 
         public void SetPrestige(double prestigeAmount)
         {
+            mSaveData.StatData.TotalPrestige += System.Math.Max(0d, prestigeAmount - mSaveData.Prestige);
             mSaveData.Prestige = prestigeAmount;
-            mSaveData.StatData.TotalPrestige += prestigeAmount;
 
             if (prestigeAmount > mSaveData.StatData.MaxPrestige)
             {
@@ -138,6 +139,7 @@ namespace FenbeTor
 
         public void SetHard(double hardAmount)
         {
+            mSaveData.Hard = hardAmount;
             mIsDirty = true;
         }
 
@@ -228,8 +230,10 @@ namespace FenbeTor
         public void MakePrestige()
         {
             double prestige = CoreGameController.Instance.CurrentPrestigeCoin;
+            StatisticsData statData = mSaveData.StatData;
             CreateDefaultSaveData();
             SetPrestige(prestige);
+            mSaveData.StatData = statData;
             TrySave();
         }
 

@@ -72,6 +72,10 @@ namespace FenbeTor
                 AnalyticsManager.Current.onOfflineGoldEarned((float)amountToSend, true);
                 AnalyticsManager.Current.onRewaredVideo(0);
             }
+            else
+            {
+                CoreGameController.Instance.CollectOfflineGold(mGoldAmount);
+            }
 
             Close();
         }

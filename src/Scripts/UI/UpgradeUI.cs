@@ -77,6 +77,7 @@ namespace FenbeTor
 
         public void Open()
         {
+            CancelInvoke("DeactivateAllContent");
             ActiveteCorrectContent();
             
             CloseButton.gameObject.SetActive(true);

@@ -48,6 +48,12 @@ namespace FenbeTor
 
         public void StartDrop(double profitValue, Vector2 startPos, Vector2 dropPos)
         {
+            if (gameObject.activeSelf)
+            {
+                CoreGameController.Instance.CollectGold(mProfitValue);
+            }
+
+            CancelInvoke();
             gameObject.SetActive(true);
             mProfitValue = profitValue;
             mStartPos = startPos;

@@ -17,7 +17,7 @@ namespace FenbeTor
         public GameWorld CurrentGameWorld;
         public int DragonLandingWave;
 
-        List<ICurrencyProvider> CurrencyProviders;
+        List<ICurrencyProvider> CurrencyProviders = new List<ICurrencyProvider>();
 
         [SerializeField]
         private double mCurrentCoin;
@@ -154,6 +154,7 @@ namespace FenbeTor
             mCurrentCoin = save.Gold;
             mCurrentWave = save.Wave;
             mCurrentPrestigeCoin = save.Prestige;
+            mCurrentHardCoin = save.Hard;
             mSavedDoubleDamageSeconds = save.DoubleDamageTime;
             mSavedDoubleGoldSeconds = save.DoubleGoldTime;
             DoubleDamageBoost = 1;

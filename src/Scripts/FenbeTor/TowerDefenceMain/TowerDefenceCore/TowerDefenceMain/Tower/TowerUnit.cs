@@ -61,9 +61,9 @@ namespace FenbeTor
             SessionLevel = sessionLevel;
             CurrentTowerType = tType;
             
-            SetTowerVisualProperties(towerVisual);
-
             transform.position = buildPosition;
+
+            SetTowerVisualProperties(towerVisual);
             UpdateTowerMeta();
         }
 
@@ -160,7 +160,7 @@ namespace FenbeTor
         {
             if (TargetEnemy == null)
             {
-                Collider2D coll2d = Physics2D.OverlapCircle(transform.position, 1.25f, LayerMask_);
+                Collider2D coll2d = Physics2D.OverlapCircle(transform.position, Range, LayerMask_);
                 if (coll2d != null)
                 {
                     TargetEnemy = coll2d.gameObject.GetComponent<Enemy>();
@@ -171,7 +171,7 @@ namespace FenbeTor
             }
             else
             {
-                if (Vector3.Distance(transform.position, TargetEnemy.transform.position) <= 1.1f && TargetEnemy.IsActive)
+                if (Vector3.Distance(transform.position, TargetEnemy.transform.position) <= Range && TargetEnemy.IsActive)
                 {
                     Attack();
                 }
