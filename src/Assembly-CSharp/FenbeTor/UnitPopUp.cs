@@ -21,7 +21,7 @@ namespace FenbeTor
 
 			Color color = PositiveColor;
 			string showSignString = string.Empty;
-			if (!showSign)
+			if (showSign)
 			{
 				if (sign == 1)
 				{

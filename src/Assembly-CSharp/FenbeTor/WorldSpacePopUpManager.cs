@@ -29,7 +29,7 @@ namespace FenbeTor
         public void CreateUnitPopup(int sign, string text, Vector2 position)
         {
             UnitPopUp popUp = Instantiate(UnitPopUpPrefab);
-            popUp.InitPopUp(sign, text, position, false);
+            popUp.InitPopUp(sign, text, position, true);
         }
 
         public void CreateGoldPopup(int sign, string text, Vector2 position, bool showSign)

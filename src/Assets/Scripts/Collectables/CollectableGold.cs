@@ -79,7 +79,7 @@ namespace FenbeTor
                 mSpriteRenderer.sprite = FlyingCoin;
                 mCollider.enabled = false;
 
-                WorldSpacePopUpManager.Instance.CreateGoldPopup(1, metaManager.current.abbreviate(mProfitValue), transform.position, false);
+                WorldSpacePopUpManager.Instance.CreateGoldPopup(1, metaManager.current.abbreviate(mProfitValue), transform.position, true);
             }
         }
 
