@@ -351,13 +351,13 @@ namespace Host
 
             GameObject offer = Panel("PrestigeOffer", go.transform, false);
             Text offerAmount = Text("PrestigeOfferAmount", offer.transform);
-            PrestigePopup_1 offerPopup = Component<PrestigePopup_1>(offer, p => p.PrestigeAmountText = offerAmount);
+            PrestigeOfferPopup offerPopup = Component<PrestigeOfferPopup>(offer, p => p.PrestigeAmountText = offerAmount);
             Button("PrestigeOK", offer.transform, offerPopup, "OnOkClicked");
             Button("PrestigeCancel", offer.transform, offerPopup, "OnCancelClicked");
 
             GameObject result = Panel("PrestigeResult", go.transform, false);
             Text resultAmount = Text("PrestigeResultAmount", result.transform);
-            PrestigePopup_2 resultPopup = Component<PrestigePopup_2>(result, p => p.PrestigeAmountText = resultAmount);
+            PrestigeResultPopup resultPopup = Component<PrestigeResultPopup>(result, p => p.PrestigeAmountText = resultAmount);
             Button("PrestigeResultOK", result.transform, resultPopup, "OnOkClicked");
 
             Component<InGameUI>(go, u =>

@@ -60,9 +60,9 @@ namespace FenbeTor
 
         public OfflineGoldPopup OfflinePopup;
 
-        public PrestigePopup_1 PrestigeOffer;
+        public PrestigeOfferPopup PrestigeOffer;
 
-        public PrestigePopup_2 PrestigeResult;
+        public PrestigeResultPopup PrestigeResult;
 
         #endregion
 

@@ -3,18 +3,22 @@ using UnityEngine.UI;
 
 namespace FenbeTor
 {
-    public class PrestigePopup_1 : MonoBehaviour
+    /// <summary>
+    /// PrestigeResultPopup.cs
+    /// <para>Description : A popup just shows the screen after nuke, cathces pst coin.</para>
+    /// </summary>
+    public class PrestigeResultPopup : MonoBehaviour
     {
         #region Public Fields
 
         public Text PrestigeAmountText;
-        
+
         #endregion
 
         #region Private Fields
 
         private double mPrestigeAmount;
-        
+
         #endregion
 
         #region Public Methods
@@ -24,21 +28,15 @@ namespace FenbeTor
             mPrestigeAmount = prestigeAmount;
             var abbreviatedString = metaManager.current.abbreviate(mPrestigeAmount);
             PrestigeAmountText.text = abbreviatedString;
-            
+
             gameObject.SetActive(true);
         }
 
         public void OnOkClicked()
         {
-            CoreGameController.Instance.MakePrestige(mPrestigeAmount);
+            CoreGameController.Instance.CollectPrestigeCoin(mPrestigeAmount);
             gameObject.SetActive(false);
         }
-
-        public void OnCancelClicked()
-        {
-            gameObject.SetActive(false);
-        }
-
         #endregion
     }
 }

@@ -3,22 +3,18 @@ using UnityEngine.UI;
 
 namespace FenbeTor
 {
-    /// <summary>
-    /// PrestigePopup_2.cs
-    /// <para>Description : A popup just shows the screen after nuke, cathces pst coin.</para>
-    /// </summary>
-    public class PrestigePopup_2 : MonoBehaviour
+    public class PrestigeOfferPopup : MonoBehaviour
     {
         #region Public Fields
 
         public Text PrestigeAmountText;
-
+        
         #endregion
 
         #region Private Fields
 
         private double mPrestigeAmount;
-
+        
         #endregion
 
         #region Public Methods
@@ -28,15 +24,21 @@ namespace FenbeTor
             mPrestigeAmount = prestigeAmount;
             var abbreviatedString = metaManager.current.abbreviate(mPrestigeAmount);
             PrestigeAmountText.text = abbreviatedString;
-
+            
             gameObject.SetActive(true);
         }
 
         public void OnOkClicked()
         {
-            CoreGameController.Instance.CollectPrestigeCoin(mPrestigeAmount);
+            CoreGameController.Instance.MakePrestige(mPrestigeAmount);
             gameObject.SetActive(false);
         }
+
+        public void OnCancelClicked()
+        {
+            gameObject.SetActive(false);
+        }
+
         #endregion
     }
 }
