@@ -7,7 +7,7 @@ namespace FenbeTor
     /// LogMan.cs
     /// <para>Description : A log wrapper class, exclude the logs from the final build.</para>
     /// </summary>
-    public class Logman : MonoBehaviour
+    public class LogMan : MonoBehaviour
     {
         #region Public Methods
 
