@@ -53,7 +53,7 @@ namespace FenbeTor
     public class SaveLoadManager : MonoBehaviour
     {
         public const int DefaultSessionLevel = 1;
-        public const int DefaultTireLevel = 1;
+        public const int DefaultTierLevel = 1;
         public const int DefaultWave = 1;
         public const int DefaultPrestige = 0;
 
@@ -242,12 +242,12 @@ namespace FenbeTor
             mSaveData = new SaveData();
 
             mSaveData.Gold = metaManager.current.getFloatMeta("global:startGold");
-            mSaveData.Prestige = 0;
-            mSaveData.Wave = 1;
+            mSaveData.Prestige = DefaultPrestige;
+            mSaveData.Wave = DefaultWave;
 
-            mSaveData.ArrowTowerTier = 1;
-            mSaveData.SplashTowerTier = 1;
-            mSaveData.FreezeTowerTier = 1;
+            mSaveData.ArrowTowerTier = DefaultTierLevel;
+            mSaveData.SplashTowerTier = DefaultTierLevel;
+            mSaveData.FreezeTowerTier = DefaultTierLevel;
             mSaveData.DoubleDamageTime = 0;
             mSaveData.DoubleGoldTime = 0;
 

@@ -192,8 +192,8 @@ namespace FenbeTor
 
         public void BuildTower(TowerPoint tp, TowerType tType)
         {
-            EntityManager.Instance.CreateTower(tp.Id, 1, tp.transform.position, tType);
-            mSaveLoadMan.SetNewTower(tp.Id, tType, tp.transform.position, 1);
+            EntityManager.Instance.CreateTower(tp.Id, SaveLoadManager.DefaultSessionLevel, tp.transform.position, tType);
+            mSaveLoadMan.SetNewTower(tp.Id, tType, tp.transform.position, SaveLoadManager.DefaultSessionLevel);
 
             AnalyticsManager.Current.onTowerBuild(tType, tp.Id);
         }
