@@ -62,12 +62,12 @@ namespace FenbeTor
 
                 int enemyType = currentWave[i].enemy.index;
                 float timeStep = currentWave[i].enemy.timeGap;
-                int G_formation_count = currentWave[i].enemy.formation_count;
-                int G_spawn_count = currentWave[i].enemy.spawn_count;
-                float G_speed = currentWave[i].enemy.speed;
-                double G_health = currentWave[i].enemy.health;
+                int formationCount = currentWave[i].enemy.formation_count;
+                int spawnCount = currentWave[i].enemy.spawn_count;
+                float speed = currentWave[i].enemy.speed;
+                double health = currentWave[i].enemy.health;
 				
-                Sample sample = new Sample(i, enemyType, timeStep, enemyAmount, G_formation_count, G_spawn_count, G_speed, G_health);
+                Sample sample = new Sample(i, enemyType, timeStep, enemyAmount, formationCount, spawnCount, speed, health);
 
                 wave.AddSample(sample);
             }
@@ -151,7 +151,7 @@ namespace FenbeTor
         {
             sample.EnemySent(1);
 
-            Enemy enemy = Instantiate(targetPrefab, new Vector3(0, 0, (float)16), Quaternion.identity);
+            Enemy enemy = Instantiate(targetPrefab, new Vector3(0, 0, 16), Quaternion.identity);
 
             enemy.Init(CurrentWave.WaveIndex, sample.EnemySampleHealh);
 
@@ -188,8 +188,8 @@ namespace FenbeTor
                 {
                     conditions[i].KilledEnemyCount += 1;
 
-                    int NecessaryEnemyText = Mathf.Clamp(conditions[i].KilledEnemyCount, 0, conditions[i].EnemyAmount);
-                    InGameUI.Instance.UpdateObjectiveItem(enemyType, NecessaryEnemyText);
+                    int killedEnemyCount = Mathf.Clamp(conditions[i].KilledEnemyCount, 0, conditions[i].EnemyAmount);
+                    InGameUI.Instance.UpdateObjectiveItem(enemyType, killedEnemyCount);
                 }
             }
 
@@ -236,7 +236,7 @@ namespace FenbeTor
 
                         if (Vector2.Distance(currentWayPoint, TempEnemies[i].transform.position) >= 0.2f)
                         {
-                            TempEnemies[i].transform.Translate((Vector2)(currentWayPoint - (Vector2)TempEnemies[i].transform.position).normalized * TempEnemies[i].GetSpeed() * Time.deltaTime);
+                            TempEnemies[i].transform.Translate((currentWayPoint - (Vector2)TempEnemies[i].transform.position).normalized * TempEnemies[i].GetSpeed() * Time.deltaTime);
                         }
                         else
                         {

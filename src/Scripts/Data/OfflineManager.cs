@@ -140,8 +140,7 @@ namespace FenbeTor
             {
                 try
                 {
-                    long temp = Convert.ToInt64(dateStr);
-                    result = DateTime.FromBinary(temp);
+                    result = DateTime.FromBinary(Convert.ToInt64(dateStr));
                 }
                 catch
                 {

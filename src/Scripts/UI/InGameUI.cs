@@ -222,7 +222,7 @@ namespace FenbeTor
 
         public void UpdateProgressBar(int max, int current)
         {
-            var progressAmount = (float)current / (float)max;
+            var progressAmount = (float)current / max;
             TweenFactory.Tween("ProgressBar", ProgressBar.size, progressAmount, 1f, TweenScaleFunctions.CubicEaseOut, (t)=> 
             {
                 ProgressBar.size = t.CurrentValue;

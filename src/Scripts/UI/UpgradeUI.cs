@@ -191,7 +191,7 @@ namespace FenbeTor
             
             GetTowerMetaAndTitle(towerType, out towerMeta, out title);
 
-            GameObject instanceObj = Instantiate(UpgradeItemPrefab) as GameObject;
+            GameObject instanceObj = Instantiate(UpgradeItemPrefab);
             UpgradeItem upItem = instanceObj.GetComponent<UpgradeItem>();
             upItem.InitAsTowerItem(towerType, title, OnBuyPrestigeItem);
             upItem.transform.SetParent(ContentTransform);

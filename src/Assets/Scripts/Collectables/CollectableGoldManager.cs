@@ -150,9 +150,7 @@ namespace FenbeTor
         {
             mDropLocations.Sort((x, y) =>
             {
-                Vector3 right = x.center - deadEnemyPos;
-                var distLeft = right.sqrMagnitude;
-                return distLeft.CompareTo((y.center - deadEnemyPos).sqrMagnitude);
+                return (x.center - deadEnemyPos).sqrMagnitude.CompareTo((y.center - deadEnemyPos).sqrMagnitude);
             });
 
             int rand = Random.Range(0, 2);

@@ -85,17 +85,17 @@ namespace PriveTo
         Cell GetCell(Vector2 pos)
         {
 
-            Vector2 temp_vec = pos - (Vector2)StartPoint.position;
+            Vector2 offset = pos - (Vector2)StartPoint.position;
 
-            float tempx = temp_vec.x / XSize;
-            float tempy = temp_vec.y / YSize;
+            float column = offset.x / XSize;
+            float row = offset.y / YSize;
 
-            tempx = temp_vec.x > 0f ? Mathf.Floor(tempx) : Mathf.Ceil(tempx);
-            tempy = temp_vec.y > 0f ? Mathf.Floor(tempy) : Mathf.Ceil(tempy);
+            column = offset.x > 0f ? Mathf.Floor(column) : Mathf.Ceil(column);
+            row = offset.y > 0f ? Mathf.Floor(row) : Mathf.Ceil(row);
 
-            Debug.Log(temp_vec + " " + tempx + " " + tempy);
+            Debug.Log(offset + " " + column + " " + row);
 
-            return CurrentGrid.Cells[(int)tempx, (int)tempy];
+            return CurrentGrid.Cells[(int)column, (int)row];
 
         }
 

@@ -175,14 +175,10 @@ namespace FenbeTor
             transform.position = ProjectilePositions[0];
             int frameCount = ProjectilePositions.Count - 1;
             int currentFrame = 0;
-            float scaleFactor = 180f / frameCount;
-            Vector3 projectileScale = transform.localScale;
 
             while (currentFrame <= frameCount)
             {
                 transform.position = ProjectilePositions[currentFrame];
-
-                float currentFactor = Mathf.Deg2Rad * currentFrame * scaleFactor;
 
                 currentFrame++;
 
